@@ -1,6 +1,4 @@
 using UnityEngine;
-using Z31Class;
-using P31RestKitSerializable;
 
 public class GUITitleNotification_Item : GUITitleNotification {
 
