@@ -106,6 +106,27 @@ public class Hub
 		return hub;
 	}
 
+	/// <summary>
+	/// A crate with a sibling and a field of each kind, references to the scene's shop and hat among them.
+	/// </summary>
+	public Crate AddCrate()
+	{
+		Crate crate = Add<Crate>("Crate");
+		crate.gameObject.AddComponent<CrateLid>().sticker = "fragile";
+		crate.coins = 3;
+		crate.weight = 2.5f;
+		crate.open = true;
+		crate.label = "gifts";
+		crate.colour = Colour.Green;
+		crate.sizes = new[] { 1, 2 };
+		crate.tags = new List<string> { "winter" };
+		crate.view = camera.Target;
+		crate.cup = new MissionEvent { Id = "winter_cup" };
+		crate.shop = shop;
+		crate.prize = hat;
+		return crate;
+	}
+
 	public static T Add<T>(string name, bool active = true) where T : Component
 	{
 		var gameObject = new GameObject(name);
@@ -245,19 +266,7 @@ static class Program
 		Say("the website's request ended: can open {0}", website.CanOpen);
 
 		Console.WriteLine("6. Serialisation");
-		var crate = Hub.Add<Crate>("Crate");
-		crate.gameObject.AddComponent<CrateLid>().sticker = "fragile";
-		crate.coins = 3;
-		crate.weight = 2.5f;
-		crate.open = true;
-		crate.label = "gifts";
-		crate.colour = Colour.Green;
-		crate.sizes = new[] { 1, 2 };
-		crate.tags = new List<string> { "winter" };
-		crate.view = hub.camera.Target;
-		crate.cup = new MissionEvent { Id = "winter_cup" };
-		crate.shop = hub.shop;
-		crate.prize = hub.hat;
+		Crate crate = hub.AddCrate();
 		string json = JsonSerializer.Serialize(SerialisationUtils.Serialise(crate));
 		Say("Serialise: {0}", json);
 		var parent = new GameObject("Props").transform;

@@ -198,27 +198,10 @@ public class HubTests
 		Assert.True(SpinWait.SpinUntil(() => link.CanOpen, 5000));
 	}
 
-	Crate NewCrate()
-	{
-		Crate crate = Hub.Add<Crate>("Crate");
-		crate.gameObject.AddComponent<CrateLid>().sticker = "fragile";
-		crate.coins = 3;
-		crate.weight = 2.5f;
-		crate.open = true;
-		crate.colour = Colour.Green;
-		crate.sizes = new[] { 1, 2 };
-		crate.tags = new List<string> { "winter" };
-		crate.view = new CameraTarget { position = new Vector3(1, 2, 3) };
-		crate.cup = new MissionEvent { Id = "winter_cup" };
-		crate.shop = hub.shop;
-		crate.prize = hub.hat;
-		return crate;
-	}
-
 	[Fact]
 	public void Serialisation_ComponentComesBackFromJsonOnANewInactiveObject()
 	{
-		Crate crate = NewCrate();
+		Crate crate = hub.AddCrate();
 		string json = JsonSerializer.Serialize(SerialisationUtils.Serialise(crate));
 		Transform parent = new GameObject("Props").transform;
 
@@ -240,7 +223,8 @@ public class HubTests
 	[Fact]
 	public void Serialise_WritesEachKindAsATreeUpToTheDepthLimit()
 	{
-		var tree = (Hashtable)SerialisationUtils.Serialise(NewCrate());
+		hub.camera.MoveTo(new Vector3(1, 2, 3));
+		var tree = (Hashtable)SerialisationUtils.Serialise(hub.AddCrate());
 		Assert.Equal("Green", tree["colour"]);
 		Assert.IsType<ArrayList>(tree["tags"]);
 		Assert.Equal(2f, ((Hashtable)((Hashtable)tree["view"])["position"])["y"]);
@@ -254,7 +238,7 @@ public class HubTests
 	[Fact]
 	public void Deserialise_ReadsNumbersFromStringsBadOnesAsZeroAndNoSiblings()
 	{
-		var tree = (Hashtable)Hub.ReadJson(JsonSerializer.Serialize(SerialisationUtils.Serialise(NewCrate())));
+		var tree = (Hashtable)Hub.ReadJson(JsonSerializer.Serialize(SerialisationUtils.Serialise(hub.AddCrate())));
 		tree.Remove("_siblings");
 		tree["weight"] = "2.5";
 		tree["coins"] = "many";
