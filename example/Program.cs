@@ -254,9 +254,9 @@ static class Program
 			if (link.CanOpen)
 			{
 				link.Open();
-				Say("  opened: top screen {0}, event {1}, shop item {2}, ticket {3} \"{4}\", coin counter {5}, tokens {6}, hats {7}",
+				Say("  opened: top screen {0}, event {1}, shop item {2}, ticket {3} \"{4}\", coin counter {5}, tokens {6}, hats {7}, web page {8}",
 					Top(), hub.events.SelectedEventId, hub.shop.SelectedItem ? hub.shop.SelectedItem.name : null, hub.support.TicketId, hub.support.Title,
-					hub.coinLabel.text, SaveGameManager.Current.Tokens, SaveGameManager.Current.Items.GetValueOrDefault("hat"));
+					hub.coinLabel.text, SaveGameManager.Current.Tokens, SaveGameManager.Current.Items.GetValueOrDefault("hat"), Application.LastOpenedURL);
 				Say("  now: {0}, can open {1}", link.Text, link.CanOpen);
 			}
 		}

@@ -227,6 +227,7 @@ public class OnlineNewsLink_URL : OnlineNewsLink {
 
 	public override void Open() {
 		m_www = new WWW(m_url);
+		Application.OpenURL(m_url);
 	}
 
 	protected override bool Init(string url) {

@@ -183,6 +183,9 @@ public static class SerialisationUtils {
         if (type.IsArray) {
             // Deserialise array
             ArrayList valueList = value as ArrayList;
+            if (valueList == null) {
+                return null;
+            }
             IList list = type.GetConstructors()[0].Invoke(new object[]{ valueList.Count }) as IList;
             Type elementType = type.GetElementType();
             int i = 0;
@@ -193,6 +196,9 @@ public static class SerialisationUtils {
         }
         if (type.GetInterface("IList") != null) {
             // Deserialise collection
+            if (value == null) {
+                return null;
+            }
             IList list = type.GetConstructors()[0].Invoke(null) as IList;
             Type elementType = type.GetElementType();
             if (type.IsGenericType) {

@@ -240,6 +240,16 @@ namespace UnityEngine
 		{
 			get { return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), AppDomain.CurrentDomain.FriendlyName)).FullName; }
 		}
+
+		/// <summary>
+		/// The last page opened, for the host to read: no browser is here.
+		/// </summary>
+		public static string LastOpenedURL { get; private set; }
+
+		public static void OpenURL(string url)
+		{
+			LastOpenedURL = url;
+		}
 	}
 
 	/// <summary>

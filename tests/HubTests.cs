@@ -187,12 +187,14 @@ public class HubTests
 	}
 
 	[Fact]
-	public void NewsLinks_WebLinkCannotOpenAgainWhileItsRequestIsUnderWay()
+	public void NewsLinks_WebLinkOpensThePageAndCannotOpenAgainWhileItsRequestIsUnderWay()
 	{
 		var listener = new TcpListener(IPAddress.Loopback, 0);
 		listener.Start();
-		OnlineNewsLink link = Link("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/");
+		string url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
+		OnlineNewsLink link = Link(url);
 		link.Open();
+		Assert.Equal(url, Application.LastOpenedURL);
 		Assert.False(link.CanOpen);
 		listener.Stop();
 		Assert.True(SpinWait.SpinUntil(() => link.CanOpen, 5000));
@@ -236,9 +238,12 @@ public class HubTests
 	}
 
 	[Fact]
-	public void Deserialise_ReadsNumbersFromStringsBadOnesAsZeroAndNoSiblings()
+	public void Deserialise_ReadsNumbersFromStringsBadOnesAsZeroNullListsAndNoSiblings()
 	{
-		var tree = (Hashtable)Hub.ReadJson(JsonSerializer.Serialize(SerialisationUtils.Serialise(hub.AddCrate())));
+		Crate crate = hub.AddCrate();
+		crate.sizes = null;
+		crate.tags = null;
+		var tree = (Hashtable)Hub.ReadJson(JsonSerializer.Serialize(SerialisationUtils.Serialise(crate)));
 		tree.Remove("_siblings");
 		tree["weight"] = "2.5";
 		tree["coins"] = "many";
@@ -247,6 +252,8 @@ public class HubTests
 		Assert.Equal(2.5f, copy.weight);
 		Assert.Equal(0, copy.coins);
 		Assert.True(copy.open);
+		Assert.Null(copy.sizes);
+		Assert.Null(copy.tags);
 		Assert.Single(copy.gameObject.GetComponents<MonoBehaviour>());
 	}
 
