@@ -57,9 +57,9 @@ public static class SerialisationUtils {
                 // SerialisableComponents are serialised as Hashtable including all its siblings
                 var component = obj as SerialisableComponent;
                 var gameObject = component.gameObject;
-                var enabled_siblings = new List<UnityEngine.Component>(gameObject.GetComponents<UnityEngine.Component>());
-                enabled_siblings.Remove(component);
-                enabled_siblings.RemoveAll(c => c.GetType() == typeof(UnityEngine.Transform));
+                var siblingComponents = new List<UnityEngine.Component>(gameObject.GetComponents<UnityEngine.Component>());
+                siblingComponents.Remove(component);
+                siblingComponents.RemoveAll(c => c.GetType() == typeof(UnityEngine.Transform));
 
                 var hashtable = new Hashtable {
                     { "_name", gameObject.name },
@@ -67,9 +67,9 @@ public static class SerialisationUtils {
 
                 SerialiseComponent(component, hashtable, depth);
 
-                if (enabled_siblings.Count > 0) {
+                if (siblingComponents.Count > 0) {
                     ArrayList siblings = new ArrayList();
-                    foreach (UnityEngine.Component c in enabled_siblings) {
+                    foreach (UnityEngine.Component c in siblingComponents) {
                         var cht = new Hashtable();
                         SerialiseComponent(c, cht, depth);
                         siblings.Add(cht);
@@ -189,7 +189,7 @@ public static class SerialisationUtils {
             IList list = type.GetConstructors()[0].Invoke(new object[]{ valueList.Count }) as IList;
             Type elementType = type.GetElementType();
             int i = 0;
-            foreach (var v in (value as ArrayList)) {
+            foreach (var v in valueList) {
                 list[i++] = Deserialise(elementType, v, parent);
             }
             return list;
@@ -305,8 +305,8 @@ public static class SerialisationUtils {
         var fields = obj.GetType().GetFields();
         foreach (var field in fields) {
             if (!field.IsStatic) {
-                var i = Deserialise(field.FieldType, hashtable[field.Name], parent);
-                field.SetValue(obj, i);
+                var value = Deserialise(field.FieldType, hashtable[field.Name], parent);
+                field.SetValue(obj, value);
             }
         }
     }
