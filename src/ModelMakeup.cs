@@ -30,10 +30,9 @@ public class ModelMakeup : MonoBehaviour
 			Variant v = variants[i];
 			bool isMatch = v.name == variantName;
 
-			GameObject[] objects = v.objects;
-			for (int j = 0; j < objects.Length; j++)
+			for (int j = 0; j < v.objects.Length; j++)
 			{
-				objects[j].SetActive(isMatch);
+				v.objects[j].SetActive(isMatch);
 			}
 
 			if (isMatch)
